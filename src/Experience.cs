@@ -38,8 +38,8 @@ public class Experience : MonoBehaviour {
     {
         PlayerPrefs.SetFloat("CurrentExp", PlayerPrefs.GetFloat("CurrentExp") + e);
 
-        // At most one level is gained per call, however large the gain.
-        if (PlayerPrefs.GetFloat("CurrentExp") >= PlayerPrefs.GetFloat("LeftExp"))
+        // A large gain can pass several thresholds, so levels are gained while it reaches them.
+        while (PlayerPrefs.GetFloat("CurrentExp") >= PlayerPrefs.GetFloat("LeftExp"))
         {
             LvlUp();
         }

@@ -181,8 +181,8 @@ public class RCCCarChange : MonoBehaviour {
 
         else
         {
-            // The comparison is strict. A car with UnlockLevels 3 needs CurrentLvl 4 or more.
-            if (PlayerPrefs.GetInt("CurrentLvl") > UnlockLevels[activeObjectIdx])
+            // A car with UnlockLevels 3 can be bought from CurrentLvl 3, the level its screen names.
+            if (PlayerPrefs.GetInt("CurrentLvl") >= UnlockLevels[activeObjectIdx])
             {
                 PlayerPrefs.SetInt("TotalCash", PlayerPrefs.GetInt("TotalCash") - Prices[activeObjectIdx]);
 

@@ -19,9 +19,7 @@ namespace UnityEngine
             public float repeat;
         }
 
-        /// <summary>
-        /// Builds scene i in code, as the engine's scene file would.
-        /// </summary>
+        // Builds scene i in code, as the engine's scene file would.
         public static readonly List<Action> scenes = new List<Action>();
         internal static readonly List<Transform> roots = new List<Transform>();
         internal static readonly List<GameObject> destroyed = new List<GameObject>();
@@ -31,9 +29,7 @@ namespace UnityEngine
         internal static int pendingLevel = -1;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>
-        /// The objects of the scene that are active, parents before children.
-        /// </summary>
+        // The objects of the scene that are active, parents before children.
         public static List<GameObject> Active()
         {
             var list = new List<GameObject>();
@@ -52,9 +48,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Scripts() => Active().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 
-        /// <summary>
-        /// Calls the message by name if the script has it, private ones included.
-        /// </summary>
+        // Calls the message by name if the script has it, private ones included.
         internal static void Send(MonoBehaviour script, string message, params object[] args)
         {
             var key = (script.GetType(), message);
@@ -63,11 +57,22 @@ namespace UnityEngine
             m?.Invoke(script, args);
         }
 
-        /// <summary>
-        /// One frame of dt seconds of real time.
-        /// </summary>
+        // One frame of dt seconds of real time.
         public static void Frame(float dt)
         {
+            // A scene asked for in the last frame replaces the current one before anything runs.
+            if (pendingLevel >= 0)
+            {
+                foreach (Transform t in roots.ToList())
+                    Remove(t);
+                invokes.Clear();
+                Physics.contacts.Clear();
+                Application.loadedLevel = pendingLevel;
+                levelStart = now;
+                pendingLevel = -1;
+                scenes[Application.loadedLevel]();
+            }
+
             List<MonoBehaviour> scripts = Scripts();
             foreach (MonoBehaviour s in scripts.Where(s => !s.awoken))
             {
@@ -95,33 +100,21 @@ namespace UnityEngine
                 Send(s, "Update");
 
             Call call;
+            invokes.RemoveAll(c => !c.target);
             while ((call = invokes.Where(c => c.due <= now + 1e-6).OrderBy(c => c.due).FirstOrDefault()) != null)
             {
                 if (call.repeat > 0)
                     call.due += call.repeat;
                 else
                     invokes.Remove(call);
-                if (call.target)
-                    Send(call.target, call.method);
+                Send(call.target, call.method);
             }
-            invokes.RemoveAll(c => !c.target);
             LeanTween.Update();
 
             foreach (GameObject go in destroyed)
                 Remove(go.transform);
             destroyed.Clear();
 
-            if (pendingLevel >= 0)
-            {
-                foreach (Transform t in roots.ToList())
-                    Remove(t);
-                invokes.Clear();
-                Physics.contacts.Clear();
-                Application.loadedLevel = pendingLevel;
-                levelStart = now;
-                pendingLevel = -1;
-                scenes[Application.loadedLevel]();
-            }
         }
 
         static void Remove(Transform t)
@@ -135,9 +128,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        /// <summary>
-        /// Scaled frame time in Update; the fixed step inside FixedUpdate.
-        /// </summary>
+        // Scaled frame time in Update; the fixed step inside FixedUpdate.
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime => 0.02f;
         public static float fixedTime => Engine.steps * fixedDeltaTime;
@@ -147,24 +138,18 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>
-        /// Addresses handed to the device's browser, for the host to show.
-        /// </summary>
+        // Addresses handed to the device's browser, for the host to show.
         public static readonly List<string> openedURLs = new List<string>();
 
         public static int loadedLevel { get; internal set; } = -1;
 
         public static void OpenURL(string url) => openedURLs.Add(url);
 
-        /// <summary>
-        /// The scene is replaced at the end of the frame.
-        /// </summary>
+        // The scene is replaced when the next frame begins.
         public static void LoadLevel(int index) => Engine.pendingLevel = index;
     }
 
-    /// <summary>
-    /// Kept in a plain text file in the working directory, one key=value a line.
-    /// </summary>
+    // Kept in a plain text file in the working directory, one key=value a line.
     public static class PlayerPrefs
     {
         const string FileName = "prefs.txt";
@@ -212,9 +197,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        /// <summary>
-        /// Set by the host for each frame.
-        /// </summary>
+        // Set by the host for each frame.
         public static Touch[] touches = new Touch[0];
 
         public static Touch GetTouch(int index) => touches[index];
@@ -225,10 +208,8 @@ namespace UnityEngine
         public static float volume = 1;
     }
 
-    /// <summary>
-    /// Stand-in for the speaker: a sound plays for one second and its object's name is kept for the
-    /// host to show.
-    /// </summary>
+    // Stand-in for the speaker: a sound plays for one second and its object's name is kept for the
+    // host to show.
     public class AudioSource : Component
     {
         public static readonly List<string> played = new List<string>();
@@ -243,9 +224,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>
-    /// Nothing is drawn here, so the animation's parameters have no effect.
-    /// </summary>
+    // Nothing is drawn here, so the animation's parameters have no effect.
     public class Animator : Component
     {
         public void SetFloat(string name, float value) { }

@@ -12,9 +12,7 @@ public static class LeanTween
 
     static readonly List<Tween> tweens = new List<Tween>();
 
-    /// <summary>
-    /// Scales localScale.x to the value over that many seconds of game time.
-    /// </summary>
+    // Scales localScale.x to the value over that many seconds of game time.
     public static void scaleX(GameObject gameObject, float to, float time)
     {
         tweens.Add(new Tween { target = gameObject, from = gameObject.transform.localScale.x, to = to, time = time });

@@ -12,10 +12,8 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => o != null && o.alive;
 
-        /// <summary>
-        /// Copies the object with its children and their components. Public fields are copied, and
-        /// a reference into the copied tree points at the copy.
-        /// </summary>
+        // Copies the object with its children and their components. Public fields are copied, and
+        // a reference into the copied tree points at the copy.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
         {
             var map = new Dictionary<Object, Object>();
@@ -66,9 +64,7 @@ namespace UnityEngine
             return value;
         }
 
-        /// <summary>
-        /// Takes effect at the end of the frame, with the object's children.
-        /// </summary>
+        // Takes effect at the end of the frame, with the object's children.
         public static void Destroy(GameObject obj)
         {
             Engine.destroyed.Add(obj);
@@ -87,9 +83,7 @@ namespace UnityEngine
         internal bool destroyed;
         internal readonly List<Component> components = new List<Component>();
 
-        /// <summary>
-        /// A new object stands at the root of the scene. Naming RectTransform makes a UI object.
-        /// </summary>
+        // A new object stands at the root of the scene. Naming RectTransform makes a UI object.
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -187,9 +181,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
 
-        /// <summary>
-        /// Keeps the world position and rotation.
-        /// </summary>
+        // Keeps the world position and rotation.
         public void SetParent(Transform p)
         {
             Vector3 pos = position;
@@ -215,10 +207,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
 
-        /// <summary>
-        /// Calls the method by name after time seconds of game time, then every repeatRate seconds
-        /// when that is above 0.
-        /// </summary>
+        // Calls the method by name after time seconds of game time, then every repeatRate seconds
+        // when that is above 0.
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.invokes.Add(new Engine.Call { target = this, method = methodName, due = Engine.now + time, repeat = repeatRate });

@@ -50,9 +50,7 @@ namespace UnityEngine
 
         static List<BoxCollider> Colliders() => Object.FindObjectsOfType<BoxCollider>().ToList();
 
-        /// <summary>
-        /// Colliders whose box comes within radius of the position.
-        /// </summary>
+        // Colliders whose box comes within radius of the position.
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             return Colliders().Where(c =>
@@ -65,9 +63,7 @@ namespace UnityEngine
 
         static float Gap(float d, float half) => System.Math.Max(Mathf.Abs(d) - half, 0);
 
-        /// <summary>
-        /// One fixed step: moves the bodies, then sends the trigger and collision messages.
-        /// </summary>
+        // One fixed step: moves the bodies, then sends the trigger and collision messages.
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;

@@ -14,9 +14,7 @@ namespace UnityEngine.UI
 
     public class Button : Component
     {
-        /// <summary>
-        /// Wired by the scene and called by the host when the button is tapped.
-        /// </summary>
+        // Wired by the scene and called by the host when the button is tapped.
         public System.Action onClick;
     }
 }

@@ -43,7 +43,7 @@ public class JobTests
     {
         Host.Start(0);
         Assert.Contains("Splash: 1.00, 0.40", Run("wait 1"));
-        Assert.Contains("Splash: 1.00, 0.23", Run("wait 3.5"));
+        Assert.Contains("Splash: 1.00, 0.22", Run("wait 3.5"));
         Assert.Contains("scene 1", Run("wait 1"));
     }
 
@@ -194,7 +194,7 @@ public class JobTests
         string kinds = "", shields = "";
         float lastZ = 0, fuel = 1;
         bool refilled = false;
-        while (kinds.Length < 20)
+        for (int i = 0; i < 120 && kinds.Length < 20; i++)
         {
             Bar("DamageBar").fillAmount = 1;
             Run("wait 0.5");
@@ -292,7 +292,7 @@ public class JobTests
         Assert.Equal(cash, PlayerPrefs.GetInt("TotalCash"));
         Run("tap Home");
         screen = Run("wait 1");
-        Assert.Contains("scene 1, 0.9", screen);
+        Assert.Contains("scene 1, 1.00", screen);
         Assert.Contains("CoinTxt: " + cash + "<", screen);
     }
 }

@@ -99,7 +99,6 @@ namespace UnityEngine
 
         internal override bool alive => !destroyed;
         public GameObject gameObject => this;
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {

@@ -31,7 +31,7 @@ public static class Host
         string command = words.FirstOrDefault(), arg = words.Skip(1).FirstOrDefault();
         if (command == "wait" && float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
         {
-            // One fixed step a frame: the swipe is read in FixedUpdate.
+            // One fixed step a frame.
             for (int i = (int)Math.Round(seconds / Time.fixedDeltaTime); i > 0; i--)
                 Engine.Frame(Time.fixedDeltaTime);
             return Screen();

@@ -55,7 +55,7 @@ public class Player : MonoBehaviour
         // Speed rises by 1 every 7.5 seconds, starting 7.5 seconds in.
         InvokeRepeating("IncreaseSpeed", 7.5f, 7.5f);
 
-        // Control 0 means swipe steering, so the buttons are hidden. FixedUpdate only reads swipes
+        // Control 0 means swipe steering, so the buttons are hidden. Update only reads swipes
         // in that mode.
         if (PlayerPrefs.GetInt("Control") == 0)
         {
@@ -75,6 +75,14 @@ public class Player : MonoBehaviour
 
     void Update()
     {
+        // Touch phases last one frame, so they are read here and not in FixedUpdate. A new swipe
+        // is read only when no lane change is running.
+        if (PlayerPrefs.GetInt("Control") == 0)
+        {
+            if (!leftPressed && !rightPressed)
+                Swipe();
+        }
+
         // This is the straight-line distance from the start point, so sideways moves count too.
         distanceCovered = Vector3.Distance(StartPoint.transform.position, transform.position);
         distanceText.text = Mathf.FloorToInt(distanceCovered) + " METERS";
@@ -111,14 +119,6 @@ public class Player : MonoBehaviour
 
     void FixedUpdate()
     {
-
-        // A new swipe is read only when no lane change is running.
-        if (PlayerPrefs.GetInt("Control") == 0)
-        {
-            if (!leftPressed && !rightPressed)
-                Swipe();
-        }
-
         Acceleration();
 
         if (leftPressed)
@@ -201,7 +201,7 @@ public class Player : MonoBehaviour
                     {
                         if (currentSwipe.x < 0)
                         {
-                            if (transform.position.x > -(trackWidth / 2) && !leftPressed && !rightPressed)
+                            if (transform.position.x > -3.3f && !leftPressed && !rightPressed)
                             {
                                 x = transform.position.x;
                                 targetDest = new Vector3(transform.position.x - lanesDistance, 0f, transform.position.z + acceleration / 3);
@@ -211,7 +211,7 @@ public class Player : MonoBehaviour
                         else
                         {
                             // 3.3 is just under one lane width, so a car already in the right lane
-                            // cannot move further right.
+                            // cannot move further right; the left guard is its mirror.
                             if (transform.position.x < 3.3f && !rightPressed && !leftPressed)
                             {
                                 x = transform.position.x;
@@ -231,7 +231,7 @@ public class Player : MonoBehaviour
     /// </summary>
     public void LeftButton()
     {
-        if (transform.position.x > -(trackWidth / 2) && !leftPressed && !rightPressed)
+        if (transform.position.x > -3.3f && !leftPressed && !rightPressed)
         {
             x = transform.position.x;
             targetDest = new Vector3(transform.position.x - lanesDistance, 0f, transform.position.z + acceleration / 3);

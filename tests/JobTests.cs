@@ -168,6 +168,17 @@ public class JobTests
         Assert.Contains("car: x -3.33", Run("wait 1"));
         Run("swipe up");
         Assert.Contains("car: x -3.33", Run("wait 1"));
+        Run("swipe left");
+        Assert.Contains("car: x -3.33", Run("wait 1"));
+
+        // Frames shorter than the fixed step, some with no physics step, still read the swipe.
+        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+        {
+            Input.touches = new[] { new Touch { phase = phase, position = new Vector2(phase == TouchPhase.Ended ? 800 : 500, 500) } };
+            Engine.Frame(0.01f);
+        }
+        Input.touches = new Touch[0];
+        Assert.Contains("car: x 0.00", Run("wait 1"));
 
         PlayerPrefs.SetInt("Control", 1);
         Drive();
@@ -268,10 +279,9 @@ public class JobTests
     [Fact]
     public void OverSixtyStepsInACrashZoneEndTheGameTwoSecondsLater()
     {
-        Drive();
-        Run("swipe left");
-        Run("wait 0.5");
-        Run("swipe left");
+        // The zones lie beyond the outer lanes: the car is put there as a push would.
+        Player player = Drive();
+        player.transform.position = new Vector3(-6.67f, 0, player.transform.position.z);
         string screen = Run("wait 0.5");
         Assert.Contains("car: x -6.67", screen);
         Assert.Contains("CrashSound", screen);

@@ -385,8 +385,8 @@ public class Player : MonoBehaviour
         // The prefab's own local position is kept as the base, with the offset added along Z.
         Vector3 pos = go.transform.localPosition + offsetV3;
 
-        GameObject frame = (GameObject)Instantiate(go, pos, Quaternion.Euler(0f, 180f, 0f), EnvironmentParent.transform);
+        GameObject frame = Instantiate(go, pos, Quaternion.Euler(0f, 180f, 0f), EnvironmentParent.transform);
         // Names come from the child count, so they can repeat once old patches have been removed.
-        frame.name = EnvironmentParent.transform.childCount + string.Empty;
+        frame.name = EnvironmentParent.transform.childCount.ToString();
     }
 }

@@ -25,7 +25,7 @@ public class Player : MonoBehaviour
 
     public static float distanceCovered;
 
-    float t, x, c;
+    float t, laneStartX, crashSteps;
     int spawnCount;
     bool leftPressed, rightPressed, isRefilling;
     Vector3 targetDest;
@@ -44,7 +44,7 @@ public class Player : MonoBehaviour
     void Start()
     {
         AudioListener.volume = 1f;
-        c = 0;
+        crashSteps = 0;
         // With the defaults this is 10 / 3, about 3.33 units per lane change.
         lanesDistance = trackWidth / TotalLanes;
         anim = GetComponent<Animator>();
@@ -130,9 +130,9 @@ public class Player : MonoBehaviour
             // current position each step, so it always stays one lane width away.
             transform.position = Vector3.Lerp(transform.position, new Vector3(transform.position.x - lanesDistance, 0f, transform.position.z + acceleration / 3), lanesChangeTime * Time.fixedDeltaTime);
 
-            // The move ends once x has gone a full lane past the start x saved at the press. The
+            // The move ends once x has gone a full lane past laneStartX, saved at the press. The
             // car then snaps to the target set at that moment.
-            if (transform.position.x <= x - lanesDistance)
+            if (transform.position.x <= laneStartX - lanesDistance)
             {
                 t = 0;
                 leftPressed = false;
@@ -146,7 +146,7 @@ public class Player : MonoBehaviour
 
             transform.position = Vector3.Lerp(transform.position, new Vector3(transform.position.x + lanesDistance, 0f, transform.position.z + acceleration / 3), lanesChangeTime * Time.fixedDeltaTime);
 
-            if (transform.position.x >= x + lanesDistance)
+            if (transform.position.x >= laneStartX + lanesDistance)
             {
                 t = 0;
                 rightPressed = false;
@@ -203,7 +203,7 @@ public class Player : MonoBehaviour
                         {
                             if (transform.position.x > -3.3f && !leftPressed && !rightPressed)
                             {
-                                x = transform.position.x;
+                                laneStartX = transform.position.x;
                                 targetDest = new Vector3(transform.position.x - lanesDistance, 0f, transform.position.z + acceleration / 3);
                                 leftPressed = true;
                             }
@@ -214,7 +214,7 @@ public class Player : MonoBehaviour
                             // cannot move further right; the left guard is its mirror.
                             if (transform.position.x < 3.3f && !rightPressed && !leftPressed)
                             {
-                                x = transform.position.x;
+                                laneStartX = transform.position.x;
                                 targetDest = new Vector3(transform.position.x + lanesDistance, 0f, transform.position.z + acceleration / 3);
                                 rightPressed = true;
                             }
@@ -233,7 +233,7 @@ public class Player : MonoBehaviour
     {
         if (transform.position.x > -3.3f && !leftPressed && !rightPressed)
         {
-            x = transform.position.x;
+            laneStartX = transform.position.x;
             targetDest = new Vector3(transform.position.x - lanesDistance, 0f, transform.position.z + acceleration / 3);
             leftPressed = true;
         }
@@ -242,7 +242,7 @@ public class Player : MonoBehaviour
     {
         if (transform.position.x < 3.3f && !rightPressed && !leftPressed)
         {
-            x = transform.position.x;
+            laneStartX = transform.position.x;
             targetDest = new Vector3(transform.position.x + lanesDistance, 0f, transform.position.z + acceleration / 3);
             rightPressed = true;
         }
@@ -303,14 +303,14 @@ public class Player : MonoBehaviour
             }
 
             // This counts physics steps spent inside a Crash zone. More than 60 steps schedules
-            // game over two seconds later. Setting c to -1 restarts the count, and leaving the
-            // zone resets it to 0.
-            c++;
+            // game over two seconds later. Setting crashSteps to -1 restarts the count, and leaving
+            // the zone resets it to 0.
+            crashSteps++;
             Instantiate(SparksPrefab, transform.position, Quaternion.identity);
-            if (c > 60)
+            if (crashSteps > 60)
             {
                 Invoke("GameOver_Delayed",2f);
-                c = -1;
+                crashSteps = -1;
             }
         }
     }
@@ -324,7 +324,7 @@ public class Player : MonoBehaviour
     {
         if (other.tag == "Crash")
         {
-            c = 0;
+            crashSteps = 0;
         }
 
         if (other.tag == "Refill")

@@ -5,7 +5,7 @@ public class Splash : MonoBehaviour
 {
     public Image splash;
     bool isCompleted, isStop;
-    byte temp = 1;
+    byte alpha = 1;
 
     // Use this for initialization
     void Start()
@@ -20,17 +20,17 @@ public class Splash : MonoBehaviour
         // 255 and turns down without the byte wrapping, then stops at 1.
         if (!isStop)
         {
-            if (temp == 255)
+            if (alpha == 255)
                 isCompleted = true;
 
             if (!isCompleted)
-                temp += 2;
+                alpha += 2;
             else
-                temp -= 2;
+                alpha -= 2;
 
-            splash.color = new Color32(255, 255, 255, temp);
+            splash.color = new Color32(255, 255, 255, alpha);
 
-            if (temp <= 2)
+            if (alpha <= 2)
             {
                 isStop = true;
             }

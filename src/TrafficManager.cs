@@ -81,10 +81,9 @@ public class TrafficManager : MonoBehaviour
 
     void SpawnShield()
     {
-        // Random.Range with ints excludes its max. Subtracting a negative up vector lifts the
-        // shield 0.6 units.
-        GameObject _go = Instantiate(Shield, Spawn_Positions[uniqueRandomPositions[UnityEngine.Random.Range(
-            0, uniqueRandomPositions.Count-1)]].transform.position - -Vector3.up * 0.6f, 
+        // Random.Range with ints excludes its max. The shield is lifted 0.6 units.
+        Instantiate(Shield, Spawn_Positions[uniqueRandomPositions[UnityEngine.Random.Range(
+            0, uniqueRandomPositions.Count-1)]].transform.position + Vector3.up * 0.6f, 
             Quaternion.Euler(0,270,0), transform);
     }
 

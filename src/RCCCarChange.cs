@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class RCCCarChange : MonoBehaviour {
 
-    public static RCCCarChange instence;
+    public static RCCCarChange instance;
    
     public GameObject[]vehicles;        // vehicels Object
     public GameObject[] Specs;          //Cars Specs
@@ -34,8 +34,8 @@ public class RCCCarChange : MonoBehaviour {
     void Awake()
     {
         // The first instance stays in the static field, and later ones do not replace it.
-        if (instence == null)
-            instence = this;
+        if (instance == null)
+            instance = this;
 
         // The saved index is used for vehicles, Specs, Prices and UnlockLevels alike, so these
         // arrays must line up.

@@ -1,4 +1,4 @@
-// One test a job of the game, driven through the scenes as the console drives them.
+// Tests of the game, driven through the scenes as the console drives them.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,9 +7,9 @@ using Xunit;
 // The engine is one world: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
         PlayerPrefs.DeleteAll();
         UnityEngine.Random.InitState(3);
